@@ -15,12 +15,13 @@ namespace BeAUserSync.Tests
     public class DirectoryServer : IDisposable
     {
         private readonly Process slapd;
+        private readonly string folder;
 
         public DirectoryServer()
         {
             if (Answers())
                 return;
-            string folder = ProgramTests.NewFolder();
+            folder = ProgramTests.NewFolder();
             string conf = Path.Combine(ProgramTests.Root, "stubs", "slapd.conf");
             ProgramTests.Execute("slapadd", "-f \"" + conf + "\" -l \"" + Path.Combine(ProgramTests.Root, "stubs", "directory.ldif") + "\"", folder);
             slapd = Process.Start(new ProcessStartInfo("slapd", "-f \"" + conf + "\" -h ldap://127.0.0.1:3890/ -d 0") { WorkingDirectory = folder, UseShellExecute = false });
@@ -47,6 +48,7 @@ namespace BeAUserSync.Tests
             {
                 slapd.Kill();
                 slapd.WaitForExit();
+                Directory.Delete(folder, true);
             }
         }
     }
