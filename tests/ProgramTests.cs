@@ -61,7 +61,7 @@ namespace BeAUserSync.Tests
 
         public ProgramTests()
         {
-            Sqlite(File.ReadAllText(Path.Combine(Root, "src/BeAUserSync/ConsoleApp1/adlog.sql")) + File.ReadAllText(Path.Combine(Root, "stubs/bea_prod.sql")));
+            Sqlite(File.ReadAllText(Path.Combine(Root, "src/BeAUserSync/adlog.sql")) + File.ReadAllText(Path.Combine(Root, "stubs/bea_prod.sql")));
         }
 
         public void Dispose()
