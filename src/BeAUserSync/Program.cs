@@ -41,8 +41,7 @@ namespace BeAUserSync
                     Console.WriteLine("ADTest - Kommandozeilen-Test für AD-Zugriffe");
                     Console.WriteLine("NoAD - DB-Update ohne AD - Email aus TGNummer und @firma.example");
                     Console.WriteLine("Normal - E-Mail-Bezug aus AD");
-                    string l = "";
-                    l = Console.ReadLine();
+                    Console.ReadLine();
                     return;
                 }
 
