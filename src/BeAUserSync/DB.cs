@@ -24,7 +24,7 @@ namespace BeAUserSync
         {
             dsdaten.Clear();
             dsdaten.Tables.Clear();
-            dadaten = new SqlDataAdapter((Tablename), Connectionstring);
+            dadaten = new SqlDataAdapter(Tablename, Connectionstring);
             dadaten.Fill(dsdaten, Tablename);
         }
         public void Update_Tabeldata()
